@@ -23,7 +23,7 @@ public class DecorationItem : MonoBehaviour
     public int selectedSubItemNum;
     public float thumbnailsSpace = 9f;
 
-    private GameObject subItemsBar;
+    public GameObject subItemsBar;
     public Transform subItemsGrid;
     public GameObject gridElement;
     public GameObject respectiveItem;

@@ -1,0 +1,129 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Xunit;
+
+// The engine stand-in keeps one world, so tests take turns.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Builds a script's objects as a scene would hold them: each unset public field gets a fresh
+/// object, a sound or sprite gets a placeholder named after the field, and a field of the scene's
+/// Sfx gets the scene's one.
+/// </summary>
+static class Scene
+{
+    public static Sfx sfx;
+
+    /// <summary>Opens an empty scene with its Sfx object, as every scene of the game has.</summary>
+    public static void Open(string name)
+    {
+        Host.Reset(name);
+        sfx = null;
+        sfx = Make<Sfx>("Sfx", null, s => s.gameObject.AddComponent<AudioSource>());
+    }
+
+    public static T Make<T>(string name = null, Transform parent = null, Action<T> wire = null) where T : Component
+    {
+        return (T)Make(typeof(T), name ?? typeof(T).Name, parent, c => wire?.Invoke((T)c));
+    }
+
+    static Component Make(Type type, string name, Transform parent, Action<Component> wire)
+    {
+        GameObject go = Obj(name, parent);
+        go.SetActive(false);
+        Component script = go.AddComponent(type);
+        if (type.Assembly == typeof(Sfx).Assembly)
+        {
+            Fill(script);
+        }
+        wire?.Invoke(script);
+        go.SetActive(true);
+        return script;
+    }
+
+    static void Fill(Component script)
+    {
+        foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            Type t = f.FieldType;
+            if (f.GetValue(script) != null || f.IsDefined(typeof(HideInInspector)) || t.IsAbstract)
+            {
+                continue;
+            }
+            f.SetValue(script, t == typeof(Sfx) && sfx != null ? sfx
+                : t == typeof(GameObject) ? Obj(f.Name)
+                : t == typeof(Transform) || t == typeof(RectTransform) ? Obj(f.Name).transform
+                : t == typeof(Sprite) || t == typeof(AudioClip) ? Resources.Load(f.Name, t)
+                : typeof(Component).IsAssignableFrom(t) ? Make(t, f.Name, null, null)
+                : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0)
+                : null);
+        }
+    }
+
+    public static GameObject Obj(string name, Transform parent = null, bool active = true)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    /// <summary>A touchable target: an Image with a collider.</summary>
+    public static GameObject Target(string name, Transform parent = null)
+    {
+        GameObject go = Obj(name, parent);
+        go.AddComponent<Image>();
+        go.AddComponent<BoxCollider2D>();
+        return go;
+    }
+
+    /// <summary>
+    /// A tool in its menu slot, beside the slot's "Tick" (scaled to 0 and hidden) and "Particles",
+    /// with its trigger bound to the scene's handler and the named children inside it.
+    /// </summary>
+    public static Item Tool(GameSceneManager scene, string name, UnityAction<GameObject> handler, params string[] children)
+    {
+        Transform slot = Obj(name + " Slot").transform;
+        Obj("Tick", slot, false).transform.localScale = Vector3.zero;
+        Obj("Particles", slot, false);
+        Obj("Particle", slot, false);
+        return Make<Item>(name, slot, item =>
+        {
+            item.gameSceneManager = scene;
+            item.canDrag = true;
+            item.gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>(name);
+            item.gameObject.AddComponent<BoxCollider2D>();
+            item.gameObject.AddComponent<Animator>();
+            if (handler != null)
+            {
+                item.onTrigger.AddListener(handler);
+            }
+            foreach (string child in children)
+            {
+                Target(child, item.transform).AddComponent<ParticleSystem>();
+            }
+        });
+    }
+
+    /// <summary>Presses a tool, touches the target with it and lets go, then runs on.</summary>
+    public static void Use(Item tool, GameObject target, float seconds = 0f)
+    {
+        Host.Press(tool.gameObject);
+        Host.Touch(tool.gameObject, target);
+        Host.Release(tool.gameObject);
+        Host.Run(seconds);
+    }
+
+    public static bool Shown(Transform slot, string child)
+    {
+        return slot.Find(child).gameObject.activeSelf || slot.Find(child).localScale.x == 1f;
+    }
+
+    public static void NoErrors()
+    {
+        Assert.Empty(Host.Errors);
+    }
+}
