@@ -10,8 +10,8 @@ using Xunit;
 
 /// <summary>
 /// Builds a script's objects as a scene would hold them: each unset public field gets a fresh
-/// object, a sound or sprite gets a placeholder named after the field, and a field of the scene's
-/// Sfx gets the scene's one.
+/// object (a GameObject starts hidden), a sound or sprite gets a placeholder named after the
+/// field, and a field of the scene's Sfx gets the scene's one.
 /// </summary>
 static class Scene
 {
@@ -21,8 +21,13 @@ static class Scene
     public static void Open(string name)
     {
         Host.Reset(name);
+        NewSfx();
+    }
+
+    public static Sfx NewSfx()
+    {
         sfx = null;
-        sfx = Make<Sfx>("Sfx", null, s => s.gameObject.AddComponent<AudioSource>());
+        return sfx = Make<Sfx>("Sfx", null, s => s.gameObject.AddComponent<AudioSource>());
     }
 
     public static T Make<T>(string name = null, Transform parent = null, Action<T> wire = null) where T : Component
@@ -32,15 +37,26 @@ static class Scene
 
     static Component Make(Type type, string name, Transform parent, Action<Component> wire)
     {
-        GameObject go = Obj(name, parent);
-        go.SetActive(false);
+        GameObject go = Obj(name, parent, false);
+        Component script = Add(go, type);
+        wire?.Invoke(script);
+        go.SetActive(true);
+        return script;
+    }
+
+    /// <summary>Adds a script to an object that is still being built, and fills its fields.</summary>
+    public static T Add<T>(GameObject go) where T : Component
+    {
+        return (T)Add(go, typeof(T));
+    }
+
+    static Component Add(GameObject go, Type type)
+    {
         Component script = go.AddComponent(type);
         if (type.Assembly == typeof(Sfx).Assembly)
         {
             Fill(script);
         }
-        wire?.Invoke(script);
-        go.SetActive(true);
         return script;
     }
 
@@ -54,7 +70,7 @@ static class Scene
                 continue;
             }
             f.SetValue(script, t == typeof(Sfx) && sfx != null ? sfx
-                : t == typeof(GameObject) ? Obj(f.Name)
+                : t == typeof(GameObject) ? Obj(f.Name, null, false)
                 : t == typeof(Transform) || t == typeof(RectTransform) ? Obj(f.Name).transform
                 : t == typeof(Sprite) || t == typeof(AudioClip) ? Resources.Load(f.Name, t)
                 : typeof(Component).IsAssignableFrom(t) ? Make(t, f.Name, null, null)

@@ -57,6 +57,7 @@ namespace UnityEngine
             }
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(source, map);
+            copy.name = source.name + "(Clone)";
             foreach (Object part in map.Values)
             {
                 if (part is Component component && !(part is Transform))
