@@ -10,7 +10,7 @@ using Xunit;
 
 /// <summary>
 /// Builds a script's objects as a scene would hold them: each unset public field gets a fresh
-/// object (a GameObject starts hidden), a sound or sprite gets a placeholder named after the
+/// object (a GameObject starts hidden, a RectTransform has an Image), a sound or sprite gets a placeholder named after the
 /// field, and a field of the scene's Sfx gets the scene's one.
 /// </summary>
 static class Scene
@@ -71,7 +71,8 @@ static class Scene
             }
             f.SetValue(script, t == typeof(Sfx) && sfx != null ? sfx
                 : t == typeof(GameObject) ? Obj(f.Name, null, false)
-                : t == typeof(Transform) || t == typeof(RectTransform) ? Obj(f.Name).transform
+                : t == typeof(Transform) ? Obj(f.Name).transform
+                : t == typeof(RectTransform) ? Make<Image>(f.Name).transform
                 : t == typeof(Sprite) || t == typeof(AudioClip) ? Resources.Load(f.Name, t)
                 : typeof(Component).IsAssignableFrom(t) ? Make(t, f.Name, null, null)
                 : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0)

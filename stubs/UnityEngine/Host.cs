@@ -88,12 +88,17 @@ namespace UnityEngine
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
 
-            foreach (MonoBehaviour behaviour in behaviours.ToArray())
+            // Behaviours made by a Start start too, before the frame's first Update.
+            for (bool starting = true; starting;)
             {
-                if (!behaviour.started && behaviour && behaviour.isActiveAndEnabled)
+                starting = false;
+                foreach (MonoBehaviour behaviour in behaviours.ToArray())
                 {
-                    behaviour.started = true;
-                    Send(behaviour, "Start");
+                    if (!behaviour.started && behaviour && behaviour.isActiveAndEnabled)
+                    {
+                        behaviour.started = starting = true;
+                        Send(behaviour, "Start");
+                    }
                 }
             }
             foreach (MonoBehaviour behaviour in behaviours.ToArray())
