@@ -808,8 +808,8 @@ public class ClinicSceneScript : GameSceneManager
             {
                 sfx.PlaySoundEffect(scannerCompleteSound);
                 nextSceneButton.SetActive(true);
-                NextScene();
                 LeanTween.cancelAll();
+                NextScene();
             }
         });
     }

@@ -39,19 +39,16 @@ public class ForestTests
         elephant = onForest;
     }
 
-    /// <summary>The tool, then the next one in ing, locked until EnableNext opens it.</summary>
     Item Tools(string name, UnityEngine.Events.UnityAction<GameObject> handler, params string[] children)
     {
         Item tool = Scene.Tool(forest, name, handler, children);
-        Item next = Scene.Tool(forest, "Next", null);
-        next.canDrag = false;
-        forest.ing = new[] { tool.gameObject, next.gameObject };
+        forest.ing = Scene.Pair(tool);
         return tool;
     }
 
     void NextToolOpened()
     {
-        Assert.True(forest.ing[1].GetComponent<Item>().canDrag);
+        Assert.True(Scene.Opened(forest.ing));
         Assert.Equal("ing1", forest.ing[1].GetComponent<Image>().sprite.name);
     }
 

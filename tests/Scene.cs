@@ -107,7 +107,7 @@ static class Scene
         Obj("Tick", slot, false).transform.localScale = Vector3.zero;
         Obj("Particles", slot, false);
         Obj("Particle", slot, false);
-        return Make<Item>(name, slot, item =>
+        Item tool = Make<Item>(name, slot, item =>
         {
             item.gameSceneManager = scene;
             item.canDrag = true;
@@ -123,6 +123,22 @@ static class Scene
                 Target(child, item.transform).AddComponent<ParticleSystem>();
             }
         });
+        // Its Start notes where it belongs, as for the tools a scene opens with.
+        Host.Frame();
+        return tool;
+    }
+
+    /// <summary>A scene's list of tools: this one, then one locked until EnableNext opens it.</summary>
+    public static GameObject[] Pair(Item tool)
+    {
+        Item next = Tool(tool.gameSceneManager, "Next", null);
+        next.canDrag = false;
+        return new[] { tool.gameObject, next.gameObject };
+    }
+
+    public static bool Opened(GameObject[] tools)
+    {
+        return tools[1].GetComponent<Item>().canDrag;
     }
 
     /// <summary>Presses a tool, touches the target with it and lets go, then runs on.</summary>
