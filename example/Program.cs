@@ -24,7 +24,7 @@ static class Program
         for (int frame = 0; frame <= 210; frame++)
         {
             Host.Frame();
-            string line = "scale " + logo.transform.localScale.x.ToString("0.0") + ", scene " + SceneManager.GetActiveScene().name;
+            string line = "scale " + (System.Math.Floor(logo.transform.localScale.x * 10f) / 10f).ToString("0.0") + ", scene " + SceneManager.GetActiveScene().name;
             if (line != last)
             {
                 System.Console.WriteLine(Time.time.ToString("0.00") + " s: " + line);

@@ -75,7 +75,7 @@ public class ClinicTests
         Host.Run(1f);
         Assert.Equal("50 C", reading.text);
         Assert.False(reading.gameObject.activeSelf);
-        Assert.DoesNotContain(clinic.sfx.GetComponents<AudioSource>(), s => s.loop && s.isPlaying);
+        Assert.DoesNotContain(Scene.Sources(), s => s.loop && s.isPlaying);
         Done(thermometer);
     }
 

@@ -155,6 +155,12 @@ static class Scene
         return slot.Find(child).gameObject.activeSelf || slot.Find(child).localScale.x == 1f;
     }
 
+    /// <summary>The scene's sound sources: Sfx's own, then the looping ones it added.</summary>
+    public static AudioSource[] Sources()
+    {
+        return sfx.gameObject.GetComponents<AudioSource>();
+    }
+
     public static void NoErrors()
     {
         Assert.Empty(Host.Errors);

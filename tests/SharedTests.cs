@@ -70,7 +70,7 @@ public class SharedTests
         Host.Run(0.2f);
         Assert.Equal(2, Host.Sounds.FindAll(s => s == "late").Count);
         sfx.StopAllSoundEffects();
-        Assert.DoesNotContain(sfx.GetComponents<AudioSource>(), s => s.isPlaying);
+        Assert.DoesNotContain(Scene.Sources(), s => s.isPlaying);
 
         sfx.FadeOutSoundEffect();
         Host.Run(0.1f);
@@ -338,7 +338,7 @@ public class SharedTests
     public void LoadingBannerRotatesThroughThePromos()
     {
         Scene.Open("LoadingScene");
-        PlayerPrefs.SetInt("Loading Banner", 6);
+        PlayerPrefs.SetInt("Loading Banner", 5);
         CustomBanner banner = Scene.Make<CustomBanner>("Banner", null, b =>
         {
             b.bannerSprites = new Sprite[7];
@@ -348,12 +348,12 @@ public class SharedTests
             }
         });
         Host.Frame();
+        Assert.Equal("promo5", banner.banner.sprite.name);
+        Assert.Equal(6, PlayerPrefs.GetInt("Loading Banner"));
+        Host.Run(10f);
         Assert.Equal("promo6", banner.banner.sprite.name);
         Assert.Equal(0, PlayerPrefs.GetInt("Loading Banner"));
         banner.BannerClicked();
         Assert.Equal("market://details?id=com.tallelin.girlgames.makeup.salon.princess.wedding", Host.OpenedUrl);
-        Host.Run(10f);
-        Assert.Equal("promo0", banner.banner.sprite.name);
-        Assert.Equal(1, PlayerPrefs.GetInt("Loading Banner"));
     }
 }

@@ -61,7 +61,7 @@ public class SpaTests
     {
         spa.WaterStreamAnimation();
         Assert.False(spa.tap.GetComponent<Button>().enabled);
-        AudioSource pour = spa.sfx.GetComponents<AudioSource>()[1];
+        AudioSource pour = Scene.Sources()[1];
         Host.Run(1.6f);
         Assert.Equal(60f, spa.tap.transform.localEulerAngles.z, 3);
         Assert.True(pour.isPlaying);
@@ -194,7 +194,7 @@ public class SpaTests
         Assert.True(spa.blocker.activeSelf);
         Host.Run(0.1f);
         Assert.False(spa.blocker.activeSelf);
-        Assert.DoesNotContain(spa.sfx.GetComponents<AudioSource>(), s => s.isPlaying);
+        Assert.DoesNotContain(Scene.Sources(), s => s.isPlaying);
     }
 
     [Fact]
@@ -256,7 +256,7 @@ public class SpaTwoTests
         Assert.True(spa.blocker.activeSelf && trimmer.GetComponent<Animator>().enabled);
         Host.Release(trimmer.gameObject);
         Assert.False(spa.blocker.activeSelf || trimmer.GetComponent<Animator>().enabled);
-        Assert.DoesNotContain(spa.sfx.GetComponents<AudioSource>(), s => s.isPlaying);
+        Assert.DoesNotContain(Scene.Sources(), s => s.isPlaying);
 
         Item dryer = Tool("Hair Dryer", null);
         dryer.transform.localScale = new Vector3(-1f, 1f, 1f);

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        public const float FrameTime = 1f / 60f;
+        const float FrameTime = 1f / 60f;
 
         internal sealed class Timer
         {
@@ -267,7 +267,7 @@ namespace UnityEngine
         /// Calls a script's method by name, as the engine sends its messages; what it throws is
         /// logged and the frame goes on.
         /// </summary>
-        public static void Send(MonoBehaviour target, string method, params object[] args)
+        internal static void Send(MonoBehaviour target, string method, params object[] args)
         {
             MethodInfo found = FindMethod(target.GetType(), method, args.Length);
             if (found == null)

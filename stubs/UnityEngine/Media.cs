@@ -110,11 +110,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Rect rect { get; internal set; }
-        public Texture2D texture { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = "Sprite" };
+            return new Sprite { rect = rect, name = "Sprite" };
         }
     }
 }

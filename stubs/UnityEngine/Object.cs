@@ -167,8 +167,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -310,9 +308,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -358,11 +353,6 @@ namespace UnityEngine
         public bool IsInvoking(string methodName)
         {
             return Host.invokes.Exists(t => t.owner == this && t.method == methodName);
-        }
-
-        public void CancelInvoke()
-        {
-            Host.invokes.RemoveAll(t => ReferenceEquals(t.owner, this));
         }
 
         public void CancelInvoke(string methodName)

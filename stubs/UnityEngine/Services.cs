@@ -166,9 +166,9 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        static Camera fallback;
+        const float orthographicSize = 5f;
 
-        public float orthographicSize = 5f;
+        static Camera fallback;
 
         /// <summary>
         /// The scene's camera tagged MainCamera, or a default one where the scene has none.

@@ -94,7 +94,7 @@ namespace UnityEngine
             return current;
         }
 
-        public Vector3 lossyScale
+        Vector3 lossyScale
         {
             get
             {

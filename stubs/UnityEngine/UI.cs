@@ -29,7 +29,7 @@ namespace UnityEngine.UI
         public string text { get; set; }
     }
 
-    public class Button : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
+    public class Button : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
 
@@ -144,11 +144,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
     }
 
     public interface IDragHandler
