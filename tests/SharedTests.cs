@@ -24,28 +24,25 @@ public class SharedTests
     public void MusicIsMadeOnceKeptAcrossScenesAndPlaysTheScenesClip()
     {
         Scene.Open("MainMenuScene");
+        PlayerPrefs.SetInt("Mfx", 1);
         Host.Frame();
         GameObject music = GameObject.FindGameObjectWithTag("Music");
         AudioSource source = music.GetComponent<AudioSource>();
         Assert.Equal("Music", music.name);
         Assert.Equal("Sounds/ele", source.clip.name);
-        Assert.True(source.isPlaying);
-
-        SceneManager.LoadScene("EatingScene");
-        Host.Frame();
-        Scene.NewSfx();
-        Host.Frame();
-        Assert.True(music == GameObject.FindGameObjectWithTag("Music"));
-        Assert.Equal("Sounds/Elephant Sounds/elephantGb", source.clip.name);
-
-        PlayerPrefs.SetInt("Mfx", 1);
-        source.Stop();
-        SceneManager.LoadScene("ForestScene");
-        Host.Frame();
-        Scene.NewSfx();
-        Host.Frame();
-        Assert.Equal("Sounds/Sounds Replace/gp", source.clip.name);
         Assert.False(source.isPlaying);
+
+        PlayerPrefs.SetInt("Mfx", 0);
+        foreach (string scene in new[] { "EatingScene", "ForestScene" })
+        {
+            SceneManager.LoadScene(scene);
+            Host.Frame();
+            Scene.NewSfx();
+            Host.Frame();
+            Assert.True(music == GameObject.FindGameObjectWithTag("Music") && source.isPlaying);
+        }
+        Assert.Equal("Sounds/Sounds Replace/gp", source.clip.name);
+        Assert.Contains("Sounds/Elephant Sounds/elephantGb", Host.Sounds);
     }
 
     [Fact]
