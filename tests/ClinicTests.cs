@@ -37,13 +37,6 @@ public class ClinicTests
         return tool;
     }
 
-    void Done(Item tool)
-    {
-        Assert.True(Scene.Shown(tool.transform.parent, "Tick"));
-        Assert.True(Scene.Opened(clinic.itemSelect));
-        Scene.NoErrors();
-    }
-
     [Fact]
     public void StartPopsTheMenuFlapsTheBeeAndPickingATollStopsTheLight()
     {
@@ -76,7 +69,7 @@ public class ClinicTests
         Assert.Equal("50 C", reading.text);
         Assert.False(reading.gameObject.activeSelf);
         Assert.DoesNotContain(Scene.Sources(), s => s.loop && s.isPlaying);
-        Done(thermometer);
+        Scene.Done(thermometer, clinic.itemSelect);
     }
 
     [Fact]
@@ -97,7 +90,7 @@ public class ClinicTests
         Scene.NoErrors();
         Assert.True(syringe.gameObject.activeSelf && elephant.normal.activeSelf && part.activeSelf);
         Assert.False(clinic.injection.activeSelf || clinic.pimples.gameObject.activeSelf);
-        Done(syringe);
+        Scene.Done(syringe, clinic.itemSelect);
     }
 
     [Fact]
@@ -117,7 +110,7 @@ public class ClinicTests
         Host.Touch(roll.gameObject, clinic.bandages[1]);
         Host.Run(1.8f);
         Assert.False(clinic.bandages[0].activeSelf || clinic.bandages[1].activeSelf || roll.canDrag);
-        Done(roll);
+        Scene.Done(roll, clinic.itemSelect);
     }
 
     [Fact]
@@ -160,7 +153,7 @@ public class ClinicTests
             Assert.Equal(i + 1, clinic.swabCount);
         }
         Host.Run(2f);
-        Done(swabs);
+        Scene.Done(swabs, clinic.itemSelect);
     }
 
     [Fact]
@@ -178,7 +171,7 @@ public class ClinicTests
         Host.Run(3f);
         Assert.Equal(-600f, clinic.bandage.GetChild(3).localPosition.y, 3);
         Assert.False(clinic.wound.GetChild(0).gameObject.activeSelf);
-        Done(plaster);
+        Scene.Done(plaster, clinic.itemSelect);
     }
 
     [Fact]
@@ -194,7 +187,7 @@ public class ClinicTests
         Host.Run(1.2f);
         Scene.NoErrors();
         Assert.True(clinic.bandagesHints[0].activeSelf);
-        Done(spoon);
+        Scene.Done(spoon, clinic.itemSelect);
     }
 
     [Fact]
@@ -238,7 +231,7 @@ public class ClinicTests
         Assert.Equal(0f, clinic.menuOne.GetChild(1).localPosition.y);
         Host.Run(2.8f);
         Assert.Equal(-8.5f, clinic.menuOne.GetChild(1).localPosition.y, 3);
-        Done(scope);
+        Scene.Done(scope, clinic.itemSelect);
     }
 
     [Fact]
@@ -264,7 +257,7 @@ public class ClinicTests
             Host.Run(1.5f);
         }
         Assert.False(clinic.magnifier.gameObject.activeSelf);
-        Done(glass);
+        Scene.Done(glass, clinic.itemSelect);
     }
 
     [Fact]

@@ -46,9 +46,9 @@ public class ForestTests
         return tool;
     }
 
-    void NextToolOpened()
+    void Done(Item tool)
     {
-        Assert.True(Scene.Opened(forest.ing));
+        Scene.Done(tool, forest.ing);
         Assert.Equal("ing1", forest.ing[1].GetComponent<Image>().sprite.name);
     }
 
@@ -105,10 +105,8 @@ public class ForestTests
         Scene.Use(scissors, forest.scissors[2], 2.5f);
         Assert.False(forest.nets[2].activeSelf || forest.nets[3].activeSelf);
         Assert.True(elephant.normal.activeSelf);
-        Assert.True(Scene.Shown(scissors.transform.parent, "Tick"));
         Assert.False(scissors.canDrag);
-        NextToolOpened();
-        Scene.NoErrors();
+        Done(scissors);
     }
 
     [Fact]
@@ -129,9 +127,8 @@ public class ForestTests
 
         Scene.Use(spray, forest.bugs[1].gameObject, 1.2f);
         Assert.False(forest.bugs[0] || forest.bugs[1]);
-        Assert.True(Scene.Shown(spray.transform.parent, "Tick"));
         Assert.Equal("ing1", spray.GetComponent<Image>().sprite.name);
-        NextToolOpened();
+        Done(spray);
         int buzzes = Host.Sounds.FindAll(s => s == "beeBuzzSound").Count;
         Host.Run(8f);
         Assert.Equal(buzzes, Host.Sounds.FindAll(s => s == "beeBuzzSound").Count);
@@ -185,10 +182,8 @@ public class ForestTests
             Assert.Equal(i == 5, elephant.sad.activeSelf);
         }
         Host.Run(0.5f);
-        Assert.True(Scene.Shown(plucker.transform.parent, "Tick"));
         Assert.False(plucker.canDrag);
-        NextToolOpened();
-        Scene.NoErrors();
+        Done(plucker);
     }
 
     [Fact]
@@ -223,12 +218,10 @@ public class ForestTests
         Host.Run(1.2f);
         Assert.False(forest.progressBar.activeSelf);
         Assert.Equal(0, forest.dustParent.childCount);
-        Assert.True(Scene.Shown(cloth.transform.parent, "Tick"));
         Assert.Equal("ing3", cloth.GetComponent<Image>().sprite.name);
         Assert.Equal(new Vector3(51f, -147f, 0f), forest.help.localPosition);
         Assert.True(forest.help.gameObject.activeSelf);
-        NextToolOpened();
-        Scene.NoErrors();
+        Done(cloth);
     }
 
     [Fact]
@@ -253,9 +246,7 @@ public class ForestTests
         Assert.Equal(7, frames);
         Assert.Equal(1f - 7 * 4f / 60f, dust.GetComponent<Image>().color.a, 3);
         Host.Run(1f);
-        Assert.True(Scene.Shown(water.transform.parent, "Tick"));
-        NextToolOpened();
-        Scene.NoErrors();
+        Done(water);
     }
 
     [Fact]
@@ -271,8 +262,7 @@ public class ForestTests
         Assert.Equal(-25f, key.transform.localEulerAngles.z, 3);
         Host.Run(0.6f);
         Assert.False(forest.chain.gameObject.activeSelf);
-        Assert.True(elephant.happy.activeSelf);
-        NextToolOpened();
+        Assert.True(elephant.happy.activeSelf && Scene.Opened(forest.ing));
         Assert.False(forest.nextButton.activeSelf);
         Host.Run(0.8f);
         Assert.True(Scene.Shown(key.transform.parent, "Tick"));

@@ -141,6 +141,14 @@ static class Scene
         return tools[1].GetComponent<Item>().canDrag;
     }
 
+    /// <summary>A step is over: the tool's tick shows and the next tool is open.</summary>
+    public static void Done(Item tool, GameObject[] tools)
+    {
+        Assert.True(Shown(tool.transform.parent, "Tick"));
+        Assert.True(Opened(tools));
+        NoErrors();
+    }
+
     /// <summary>Presses a tool, touches the target with it and lets go, then runs on.</summary>
     public static void Use(Item tool, GameObject target, float seconds = 0f)
     {

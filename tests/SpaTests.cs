@@ -235,13 +235,6 @@ public class SpaTwoTests
         return tool;
     }
 
-    void Done(Item tool)
-    {
-        Assert.True(Scene.Shown(tool.transform.parent, "Tick"));
-        Assert.True(Scene.Opened(spa.ing));
-        Scene.NoErrors();
-    }
-
     [Fact]
     public void ToolsPopInAndLettingGoStopsTheTrimmerAndTurnsTheDryerBack()
     {
@@ -265,20 +258,25 @@ public class SpaTwoTests
         Assert.Equal(Vector3.one, dryer.transform.localScale);
     }
 
-    [Fact]
-    public void TowelDriesEveryDrop()
+    /// <summary>The tool takes away each of two pieces under parent, and the second ends the step.</summary>
+    void ClearsBoth(Item tool, Transform parent, float last)
     {
-        Item towel = Tool("Towel", spa.Towel);
-        GameObject first = Scene.Target("Drop0", spa.waterParticles), second = Scene.Target("Drop1", spa.waterParticles);
-        Host.Press(towel.gameObject);
-        Host.Touch(towel.gameObject, first);
+        GameObject first = Scene.Target("Piece0", parent), second = Scene.Target("Piece1", parent);
+        Host.Press(tool.gameObject);
+        Host.Touch(tool.gameObject, first);
         Host.Run(1f);
         Assert.False(first);
         Assert.False(Scene.Opened(spa.ing));
-        Host.Touch(towel.gameObject, second);
-        Host.Run(1.5f);
+        Host.Touch(tool.gameObject, second);
+        Host.Run(last);
         Assert.False(second);
-        Done(towel);
+        Scene.Done(tool, spa.ing);
+    }
+
+    [Fact]
+    public void TowelDriesEveryDrop()
+    {
+        ClearsBoth(Tool("Towel", spa.Towel), spa.waterParticles, 1.5f);
     }
 
     [Fact]
@@ -301,23 +299,13 @@ public class SpaTwoTests
         Assert.False(Scene.Opened(spa.ing));
         Host.Run(0.8f);
         Assert.False(dryer.transform.Find("Particles").GetComponent<ParticleSystem>().isPlaying);
-        Done(dryer);
+        Scene.Done(dryer, spa.ing);
     }
 
     [Fact]
     public void TrimmerCutsEachHairPiece()
     {
-        Item trimmer = Tool("Trimmer", spa.TrimHair);
-        GameObject first = Scene.Target("Piece0", spa.hair), second = Scene.Target("Piece1", spa.hair);
-        Host.Press(trimmer.gameObject);
-        Host.Touch(trimmer.gameObject, first);
-        Host.Run(1f);
-        Assert.False(first);
-        Assert.False(Scene.Opened(spa.ing));
-        Host.Touch(trimmer.gameObject, second);
-        Host.Run(2f);
-        Assert.False(second);
-        Done(trimmer);
+        ClearsBoth(Tool("Trimmer", spa.TrimHair), spa.hair, 2f);
     }
 
     [Fact]
@@ -346,7 +334,7 @@ public class SpaTwoTests
         Scene.Use(lotion, body, 1.6f);
         Assert.Equal(1f, tile.color.a);
         Host.Run(0.5f);
-        Done(lotion);
+        Scene.Done(lotion, spa.ing);
 
         mask.color = new Color(1f, 1f, 1f, 0f);
         for (int i = 0; i < 30; i++)
