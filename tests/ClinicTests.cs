@@ -38,7 +38,7 @@ public class ClinicTests
     }
 
     [Fact]
-    public void StartPopsTheMenuFlapsTheBeeAndPickingATollStopsTheLight()
+    public void StartPopsTheMenuFlapsTheBeeAndPickingAToolStopsTheLight()
     {
         clinic.bee.localPosition = new Vector3(-200f, 0f, 0f);
         Host.Run(0.05f);
