@@ -399,9 +399,8 @@ public class ClinicSceneScript : GameSceneManager
                 }
             });
             selectedItem.transform.Find("Particle").GetComponent<ParticleSystem>().Play(); // 红色眼药水粒子动画
-            // RedEye is indexed by how many eyes have been treated, so the first drop always
-            // clears RedEye[0] and the second RedEye[1], whichever eye was hit.
-            LeanTween.alpha(RedEye[redEyeNum], 0f, 3f);
+            // RedEye holds the right eye's redness, then the left's; the eye that was hit clears.
+            LeanTween.alpha(RedEye[eyeDrop.name.Equals("Right Eye") ? 0 : 1], 0f, 3f);
         });
         seq.append(3.3f);
         seq.append(() =>
@@ -451,10 +450,9 @@ public class ClinicSceneScript : GameSceneManager
     #region Swabs
     public void SwabesRemove(GameObject swabs)
     {
-        swabs = swabColl;
-        // isSwab is set back to true on every call; once alpha is 0.6 or lower the block below
-        // runs, and it clears the color and the collider so the same smudge cannot be counted
-        // twice.
+        // The smudge rubbed is the one the stay event names. isSwab is set back to true on every
+        // call; once alpha is 0.6 or lower the block below runs, and it turns the smudge's
+        // collider off, which ends its stay events, so the same smudge cannot be counted twice.
         isSwab = true;
         if (!rubSource)
         {
@@ -488,11 +486,12 @@ public class ClinicSceneScript : GameSceneManager
             {
                 swabs.transform.Find("Particles").gameObject.SetActive(false);
             });
+            int cleared = swabCount;
             LeanTween.delayedCall(0.95f, () =>
             {
-                // The step completes on the fifth cleared smudge (swabCount above 4); the 0.95 s
-                // delay lets the last smudge's particles end first.
-                if (swabCount > 4)
+                // The step completes once, on the fifth cleared smudge (the count when this one
+                // was cleared); the 0.95 s delay lets its particles end first.
+                if (cleared == 5)
                 {
                     swabsHints.SetActive(false);
                     bruiseRub.SetActive(false);

@@ -140,9 +140,9 @@ public class DecorationItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the bar's x position and the grid name to decide between hiding, hiding then reshowing
-    /// after 0.5 s, or showing directly. Clicks are ignored while isSideBarMoving is set; only
-    /// HideSubItems' tween clears it.
+    /// Uses the bar's x position and the grid name (the code of the category that filled it) to
+    /// decide between hiding, hiding then reshowing after 0.5 s, or showing directly. Clicks are
+    /// ignored while isSideBarMoving is set, which HideSubItems does for as long as its tween runs.
     /// </summary>
     public void ItemClicked()
     {
@@ -167,17 +167,18 @@ public class DecorationItem : MonoBehaviour
                 isShowingSubItems = true;
                 ShowSubItems();
             }
-            isSideBarMoving = true;
         }
     }
 
     private void ShowSubItems()
     {
         Debug.Log("ShowSubItems");
-        // Rebuilds only when the grid is empty or the first child is not named after itemCode, so
-        // clicking the same category twice does not recreate thumbnails.
-        if (subItemsGrid.childCount <= 0 || !subItemsGrid.GetChild(0).name.Equals(itemCode.ToString()))
+        // Rebuilds only when the grid is empty or another category filled it; the grid is named
+        // after the itemCode that filled it, so clicking the same category twice does not
+        // recreate thumbnails.
+        if (subItemsGrid.childCount <= 0 || !subItemsGrid.name.Equals(itemCode.ToString()))
         {
+            subItemsGrid.name = itemCode.ToString();
             sfx.PlayButtonSound();
 
             isShowingSubItems = true;
@@ -231,7 +232,9 @@ public class DecorationItem : MonoBehaviour
 
     public void HideSubItems()
     {
-        // Clears isSideBarMoving only when the tween finishes, which re-enables ItemClicked.
+        // Sets isSideBarMoving while the tween runs; it clears when the tween finishes, which
+        // re-enables ItemClicked.
+        isSideBarMoving = true;
         LeanTween.moveLocalY(subItemsBar, -130, 0.4f).setEaseInBack().setOnComplete(delegate () { isSideBarMoving = false; });
     }
 }

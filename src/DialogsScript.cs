@@ -109,8 +109,8 @@ public class DialogsScript : MonoBehaviour
 
     void OnDialogVisible()
     {
-        // Audio pauses 0.65 s later, so the show sound can play first. The delayed call still runs
-        // if a button is pressed within that window, leaving audio paused.
+        // Audio pauses 0.65 s later, so the show sound can play first. A button pressed within
+        // that window cancels the delayed call (OnButtonClick).
         LeanTween.delayedCall(gameObject, 0.65f, delegate() {
             AudioListener.pause = true;
         });
@@ -125,6 +125,7 @@ public class DialogsScript : MonoBehaviour
     {
         // Undoes Pause and the audio pause from OnDialogVisible, otherwise the next scene would
         // start frozen or silent.
+        LeanTween.cancel(gameObject);
         Time.timeScale = 1f;
         AudioListener.pause = false;
         sfx.PlayButtonSound();

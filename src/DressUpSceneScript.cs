@@ -242,9 +242,9 @@ public class DressUpSceneScript : MonoBehaviour
 
     public void HideCorrespondingItem(int capIndex)
     {
-        // Needs at least 13 children in the grid; hairs are hidden when child 13 exists, meaning
-        // the grid currently shows a category with 13 or more thumbs.
-        if (items.subItemsGrid.GetChild(12).name.Equals("13"))
+        // Hairs are hidden when a child named 13 exists, meaning the grid currently shows a
+        // category with 13 or more thumbs.
+        if (items.subItemsGrid.Find("13"))
         {
             hairs.SetActive(false);
         }

@@ -53,6 +53,7 @@ public class EatingSceneScript : GameSceneManager
 
     public void AppleFeed(GameObject apple)
     {
+        Item fed = selectedItem;
         // Reparenting first means the (64, 17) target below is measured in itemParent's space.
         selectedItem.transform.SetParent(itemParent);
         LeanTween.rotate(trunk, new Vector3(0, 0, 6), 0.15f);
@@ -71,15 +72,16 @@ public class EatingSceneScript : GameSceneManager
         {
             count++;
 
-            // The item may be gone by the time the delayed callback runs.
-            if (selectedItem != null)
+            // Resets the item fed here, even if another one has been picked up since; it may be
+            // gone by the time the delayed callback runs.
+            if (fed != null)
             {
-                selectedItem.Reset();
-                selectedItem.EnableDrag(true);
+                fed.Reset();
+                fed.EnableDrag(true);
                 // Scale was tweened to zero, so it must be restored before the item can be shown
                 // again.
-                selectedItem.transform.localScale = new Vector3(1, 1, 1);
-                selectedItem.gameObject.SetActive(false);
+                fed.transform.localScale = new Vector3(1, 1, 1);
+                fed.gameObject.SetActive(false);
             }
 
             LeanTween.rotate(trunk, new Vector3(0, 0, 0), 0.05f);

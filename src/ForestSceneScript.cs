@@ -629,9 +629,10 @@ public class ForestSceneScript : GameSceneManager
 		dustImage = Instantiate(dust, new Vector3(randomPos, 83f, 0f), Quaternion.identity);
 		dustImage.SetActive(true);
 		dustImage.transform.SetParent(dustParent, false);
+		GameObject puff = dustImage;
 		LeanTween.moveLocalY(dustImage, 350f, .65f).setOnComplete(()=>
 		{
-			Destroy(dustImage);
+			Destroy(puff);
 		});
 
 		LeanTween.alpha(dustAplha, 0f, 4f).setOnComplete(()=>

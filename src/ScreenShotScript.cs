@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Captures the screen into a sprite shown in snapShot. Game time stops one second after the
-/// capture and resumes only in CrossClicked.
+/// capture and resumes in CrossClicked; Cross pressed before that second leaves it running.
 /// </summary>
 public class ScreenShotScript : MonoBehaviour
 {
@@ -36,7 +36,7 @@ public class ScreenShotScript : MonoBehaviour
 
         // The one-second delay lets the capture frame and camera sound finish before timeScale 0
         // halts tweens and scaled time.
-        LeanTween.delayedCall(1f, () =>
+        LeanTween.delayedCall(gameObject, 1f, () =>
         {
             Time.timeScale = 0;
         });
@@ -44,6 +44,7 @@ public class ScreenShotScript : MonoBehaviour
 
     public void CrossClicked()
     {
+        LeanTween.cancel(gameObject);
         Time.timeScale = 1;
         sfx.PlayButtonSound();
         stuff.SetActive(false);

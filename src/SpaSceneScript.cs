@@ -151,8 +151,8 @@ public class SpaSceneScript : GameSceneManager
         soapCount++;
         LeanTween.alpha(soap.GetComponent<RectTransform>(), 1, .75f).setEaseInOutSine();
         LeanTween.scale(soap, Vector3.one, .85f);
-        // The step completes on the 46th trigger call. Each later call repeats the completion.
-        if (soapCount > 45)
+        // The step completes on the 46th trigger call only; a later call completes nothing.
+        if (soapCount == 46)
         {
             transform.GetComponent<Elephant>().EyeOpenAnimation();
             selectedItem.EnableDrag(false);
@@ -182,8 +182,9 @@ public class SpaSceneScript : GameSceneManager
     {
         if (!spongeCompleted)
         {
-            // Runs at most once. The guard ignores every call after the first sequence has
-            // finished.
+            // Runs at most once: the flag is set on the first call, so a second trigger within
+            // the 5.2s starts no other sequence.
+            spongeCompleted = true;
             sponge = dustCol;
             blocker.SetActive(true);
             PlayerPrefs.SetInt("Sponge", 1);
@@ -222,13 +223,7 @@ public class SpaSceneScript : GameSceneManager
                 {
                     LeanTween.cancelAll();
                 });
-                if (!spongeCompleted)
-                {
-                    sfx.PlaySoundEffect(itemComplete);
-                }
-                // Set only when the sequence ends, so a second trigger within those 5.2s starts
-                // another sequence.
-                spongeCompleted = true;
+                sfx.PlaySoundEffect(itemComplete);
                 ps.Play();
                 spongeHelp.SetActive(false);
             });
@@ -257,8 +252,11 @@ public class SpaSceneScript : GameSceneManager
             {
                 for (int i = 0; i < soapFoam.childCount; i++)
                 {
-                    // This callback runs once for each foam child that fades.
-                    soapFoam.GetChild(i).GetComponent<UnityEngine.UI.Image > ().DOFade(0, 4.5f).OnComplete(() =>
+                    // Every foam child fades; only the last one's fade carries the completion, so it
+                    // runs once, when the foam has faded.
+                    Tween fade = soapFoam.GetChild(i).GetComponent<UnityEngine.UI.Image > ().DOFade(0, 4.5f);
+                    if (i < soapFoam.childCount - 1) continue;
+                    fade.OnComplete(() =>
                     {
                         selectedItem.EnableDrag(false);
                         selectedItem.Reset();

@@ -268,7 +268,9 @@ public class SpaSceneTwoScript : GameSceneManager
 
             trimmer.transform.eulerAngles = new Vector3(0f, 0f, randomAngle);
 
-            // Polls every 0.35 s until hair has no children. isCount ends the polling.
+            // Polls every 0.35 s until hair has no children. isCount ends the polling, and each cut
+            // restarts the one polling chain rather than starting another.
+            CancelInvoke("HairCounts");
             HairCounts();
         });
     }

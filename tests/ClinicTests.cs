@@ -119,13 +119,13 @@ public class ClinicTests
         clinic.RedEye = new[] { (RectTransform)Scene.Make<Image>("Red0").transform, (RectTransform)Scene.Make<Image>("Red1").transform };
         GameObject right = Scene.Target("Right Eye"), left = Scene.Target("Left Eye");
         Item dropper = Tool("Eye Drop", clinic.EyeDrop, "Lid", "Particle");
-        Scene.Use(dropper, right, 4f);
-        Assert.Equal(0f, clinic.RedEye[0].GetComponent<Image>().color.a);
-        Assert.Equal(1f, clinic.RedEye[1].GetComponent<Image>().color.a);
-        Assert.True(dropper.canDrag);
-        Assert.False(Host.Touch(dropper.gameObject, right));
         Scene.Use(dropper, left, 4f);
         Assert.Equal(0f, clinic.RedEye[1].GetComponent<Image>().color.a);
+        Assert.Equal(1f, clinic.RedEye[0].GetComponent<Image>().color.a);
+        Assert.True(dropper.canDrag);
+        Assert.False(Host.Touch(dropper.gameObject, left));
+        Scene.Use(dropper, right, 4f);
+        Assert.Equal(0f, clinic.RedEye[0].GetComponent<Image>().color.a);
         Assert.True(elephant.blink.activeSelf && Scene.Shown(dropper.transform.parent, "Tick"));
         Assert.False(clinic.nextButton.activeSelf);
         Host.Run(1f);
@@ -139,17 +139,22 @@ public class ClinicTests
         Item swabs = Tool("Swabs", null, "Cotton");
         swabs.onTriggerStay.AddListener(clinic.SwabesRemove);
         Host.Press(swabs.gameObject);
+        var smudges = new GameObject[5];
         for (int i = 0; i < 5; i++)
         {
-            GameObject smudge = Scene.Target("Smudge" + i);
-            Scene.Obj("Particles", smudge.transform, false);
-            Host.Touch(swabs.gameObject, smudge);
+            smudges[i] = Scene.Target("Smudge" + i);
+            Scene.Obj("Particles", smudges[i].transform, false);
+        }
+        // The swab lies over two smudges at once: the first two, then each new one and the last cleared.
+        for (int i = 1; i < 5; i++)
+        {
             for (int frame = 0; frame < 12; frame++)
             {
-                Host.Touch(swabs.gameObject, smudge, true);
+                Host.Touch(swabs.gameObject, smudges[i - 1], frame > 0);
+                Host.Touch(swabs.gameObject, smudges[i], frame > 0);
                 Host.Frame();
             }
-            Assert.Equal(0f, smudge.GetComponent<Image>().color.a);
+            Assert.Equal(0f, smudges[i - 1].GetComponent<Image>().color.a + smudges[i].GetComponent<Image>().color.a);
             Assert.Equal(i + 1, clinic.swabCount);
         }
         Host.Run(2f);

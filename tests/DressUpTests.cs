@@ -56,7 +56,7 @@ public class DressUpTests
     [Fact]
     public void ACategoryFillsTheGridWithItsThumbnails()
     {
-        Scene.Make<DecorationItem>("Category4", null, c => Category(c, 4, 4, true));
+        DecorationItem arms = Scene.Make<DecorationItem>("Arms", null, c => Category(c, 1, 4, true));
         Host.Frame();
         Assert.Equal(4, grid.childCount);
         Host.Click(dress.items.gameObject);
@@ -68,6 +68,9 @@ public class DressUpTests
         Assert.Equal(572f, ((RectTransform)grid).sizeDelta.y);
         Host.Click(grid.GetChild(1).gameObject);
         Assert.Equal(2, dress.items.selectedSubItemNum);
+        Host.Click(arms.gameObject);
+        Host.Frame();
+        Assert.Equal(4, grid.childCount);
     }
 
     [Fact]
@@ -124,7 +127,17 @@ public class DressUpTests
         Assert.Single(Host.Sounds.FindAll(s => s == "buttonSound"));
         hats.ItemClicked();
         Host.Run(0.6f);
-        Assert.Equal(2, Host.Sounds.FindAll(s => s == "buttonSound").Count);
+        Assert.Single(Host.Sounds.FindAll(s => s == "buttonSound"));
+
+        // With the bar at x >= 0 a click shows the thumbnails at once, and later clicks still act.
+        DecorationItem arms = Scene.Make<DecorationItem>("Arms", null, c => Category(c, 1, 4));
+        Host.Frame();
+        hats.subItemsBar.GetComponent<RectTransform>().anchoredPosition = new Vector2(10f, 0f);
+        hats.ItemClicked();
+        arms.ItemClicked();
+        hats.ItemClicked();
+        Host.Frame();
+        Assert.Equal(5, grid.childCount);
     }
 
     [Fact]
@@ -141,7 +154,8 @@ public class DressUpTests
         }
         dress.HideCorrespondingItem(0);
         Assert.False(dress.hairs.activeSelf);
-        grid.GetChild(12).name = "Cap";
+        Object.Destroy(grid.GetChild(12).gameObject);
+        Host.Frame();
         dress.HideCorrespondingItem(0);
         Assert.True(dress.hairs.activeSelf);
 

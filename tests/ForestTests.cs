@@ -205,8 +205,9 @@ public class ForestTests
         Host.Release(cloth.gameObject);
         float alpha = dust.color.a;
         Assert.InRange(alpha, 0.1f, 0.99f);
-        Host.Run(0.5f);
+        Host.Run(0.7f);
         Assert.Equal(alpha, dust.color.a);
+        Assert.Equal(0, forest.dustParent.childCount);
 
         Host.Press(cloth.gameObject);
         for (int i = 0; i < 40; i++)

@@ -128,17 +128,18 @@ static class Scene
         return tool;
     }
 
-    /// <summary>A scene's list of tools: this one, then one locked until EnableNext opens it.</summary>
+    /// <summary>A scene's list of tools: this one, then two locked until EnableNext opens them in turn.</summary>
     public static GameObject[] Pair(Item tool)
     {
-        Item next = Tool(tool.gameSceneManager, "Next", null);
-        next.canDrag = false;
-        return new[] { tool.gameObject, next.gameObject };
+        Item next = Tool(tool.gameSceneManager, "Next", null), after = Tool(tool.gameSceneManager, "After", null);
+        next.canDrag = after.canDrag = false;
+        return new[] { tool.gameObject, next.gameObject, after.gameObject };
     }
 
+    /// <summary>The step opened the next tool, and only that one.</summary>
     public static bool Opened(GameObject[] tools)
     {
-        return tools[1].GetComponent<Item>().canDrag;
+        return tools[1].GetComponent<Item>().canDrag && !tools[2].GetComponent<Item>().canDrag;
     }
 
     /// <summary>A step is over: the tool's tick shows and the next tool is open.</summary>

@@ -183,6 +183,11 @@ public class SharedTests
         Assert.Equal(1f, Time.timeScale);
         Assert.False(shot.stuff.activeSelf);
         Assert.True(settings.gameObject.activeSelf);
+        settings.CamerClicked();
+        Host.Run(0.4f);
+        shot.CrossClicked();
+        Host.Run(1f);
+        Assert.Equal(1f, Time.timeScale);
         Scene.NoErrors();
     }
 
@@ -238,6 +243,8 @@ public class SharedTests
         Assert.False(AudioListener.pause);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Host.QuitCalled);
+        Host.Run(1f);
+        Assert.False(AudioListener.pause);
         dialogs.RateClicked();
         Assert.Equal("market://details?id=com.belbemex.baby.elephant.circus.star", Host.OpenedUrl);
 

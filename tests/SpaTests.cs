@@ -88,8 +88,10 @@ public class SpaTests
             Host.Frame();
             Assert.Equal(i == 46, Scene.Opened(spa.ing) || spa.soapHelp.activeSelf);
         }
-        Host.Run(0.8f);
+        Host.Run(1.1f);
         Assert.Equal(1f, foam.color.a);
+        Host.Touch(soap.gameObject, foam.gameObject);
+        Host.Run(0.7f);
         Assert.True(Scene.Opened(spa.ing));
     }
 
@@ -112,13 +114,15 @@ public class SpaTests
         PlayerPrefs.SetInt("Shampoo", 2);
         foam.color = new Color(1f, 1f, 1f, 0f);
         Item sponge = Tool("Sponge", spa.Sponge);
-        Scene.Use(sponge, body, 3f);
+        Scene.Use(sponge, body, 0.5f);
+        Scene.Use(sponge, body, 2.5f);
         Assert.Equal(0f, spa.shampooParent.GetComponent<Image>().color.a);
         Assert.InRange(foam.color.a, 0.5f, 0.9f);
         Assert.False(Scene.Opened(spa.ing));
         Host.Run(2.5f);
         Assert.True(Scene.Opened(spa.ing));
         Scene.Use(sponge, body, 6f);
+        Assert.True(Scene.Opened(spa.ing));
         Assert.Single(Host.Sounds.FindAll(s => s == "itemComplete"));
     }
 
@@ -128,6 +132,8 @@ public class SpaTests
         PlayerPrefs.SetInt("Soap", 1);
         PlayerPrefs.SetInt("Sponge", 1);
         Item shower = Tool("Shower", spa.Shower, "WaterShower");
+        Scene.Target("Foam1", spa.soapFoam);
+        Scene.Target("Foam2", spa.soapFoam);
         ParticleSystem water = shower.transform.Find("WaterShower").GetComponent<ParticleSystem>();
         Host.Press(shower.gameObject);
         Host.Touch(shower.gameObject, body);
@@ -264,7 +270,7 @@ public class SpaTwoTests
         GameObject first = Scene.Target("Piece0", parent), second = Scene.Target("Piece1", parent);
         Host.Press(tool.gameObject);
         Host.Touch(tool.gameObject, first);
-        Host.Run(1f);
+        Host.Run(1.05f);
         Assert.False(first);
         Assert.False(Scene.Opened(spa.ing));
         Host.Touch(tool.gameObject, second);
@@ -306,6 +312,8 @@ public class SpaTwoTests
     public void TrimmerCutsEachHairPiece()
     {
         ClearsBoth(Tool("Trimmer", spa.TrimHair), spa.hair, 2f);
+        Host.Run(1f);
+        Assert.Single(Host.Sounds.FindAll(s => s == "completeSound"));
     }
 
     [Fact]
