@@ -255,7 +255,10 @@ public class SpaSceneScript : GameSceneManager
                     // Every foam child fades; only the last one's fade carries the completion, so it
                     // runs once, when the foam has faded.
                     Tween fade = soapFoam.GetChild(i).GetComponent<UnityEngine.UI.Image > ().DOFade(0, 4.5f);
-                    if (i < soapFoam.childCount - 1) continue;
+                    if (i < soapFoam.childCount - 1)
+                    {
+                        continue;
+                    }
                     fade.OnComplete(() =>
                     {
                         selectedItem.EnableDrag(false);

@@ -145,7 +145,8 @@ public class ClinicTests
             smudges[i] = Scene.Target("Smudge" + i);
             Scene.Obj("Particles", smudges[i].transform, false);
         }
-        // The swab lies over two smudges at once: the first two, then each new one and the last cleared.
+        // The swab lies over two smudges at once: the first two, then each new one and the one
+        // cleared last.
         for (int i = 1; i < 5; i++)
         {
             for (int frame = 0; frame < 12; frame++)

@@ -52,7 +52,10 @@ public class FeedingTests
             Assert.Equal(64f, foods[i].transform.localPosition.x, 3);
             Assert.Contains("eatSound", Host.Sounds);
             Host.Run(0.6f);
-            if (i < 2) Host.Press(foods[i + 1].gameObject);
+            if (i < 2)
+            {
+                Host.Press(foods[i + 1].gameObject);
+            }
             Assert.Equal(0f, foods[i].transform.localScale.x, 3);
             Assert.NotEqual(Vector3.zero, feeding.trunk.transform.localEulerAngles);
             Host.Run(1.1f);

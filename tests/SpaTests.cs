@@ -264,7 +264,10 @@ public class SpaTwoTests
         Assert.Equal(Vector3.one, dryer.transform.localScale);
     }
 
-    /// <summary>The tool takes away each of two pieces under parent, and the second ends the step.</summary>
+    /// <summary>
+    /// The tool takes away each of two pieces under parent, and the second ends the step. The
+    /// touches are 1.05 s apart, three of the trimmer's 0.35 s polls.
+    /// </summary>
     void ClearsBoth(Item tool, Transform parent, float last)
     {
         GameObject first = Scene.Target("Piece0", parent), second = Scene.Target("Piece1", parent);
