@@ -458,7 +458,7 @@ public class ClinicSceneScript : GameSceneManager
         {
             rubSource = sfx.PlaySoundEffect(rubSound, true);
         }
-        else
+        else if (!rubSource.isPlaying)
         {
             rubSource.Play();
         }
@@ -801,7 +801,7 @@ public class ClinicSceneScript : GameSceneManager
         seq.append(() =>
         {
             ps.Play();
-            scanResult.Find(selectedItem.name).Find("Particle").gameObject.SetActive(false);
+            background.Find("Particle").gameObject.SetActive(false);
             // All five bones placed (scannerNum above 4) ends the scene.
             if (scannerNum > 4)
             {

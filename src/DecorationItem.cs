@@ -113,7 +113,10 @@ public class DecorationItem : MonoBehaviour
                 // Copies are named "num-itemName", so without allowMultiple a second pick of the
                 // same num replaces the earlier copy instead of stacking.
                 if (!allowMultiple && parentTransform.Find(num + "-" + itemName))
+                {
+                    subItemsList.Remove(parentTransform.Find(num + "-" + itemName).gameObject);
                     Destroy(parentTransform.Find(num + "-" + itemName).gameObject);
+                }
 
                 GameObject child = Instantiate(respectiveItem);
                 child.transform.SetParent(parentTransform, false);

@@ -160,10 +160,10 @@ public class DressUpSceneScript : MonoBehaviour
 
         LTSeq seq = LeanTween.sequence(true);
 
-        // The delegates read flashesCount when they run, after the increment below, so they may
-        // act on a different flash than the one positioned above.
+        // The delegates act on the flash positioned above, though flashesCount moves on below.
+        GameObject flash = flashes[flashesCount];
         seq.append(delegate () {
-            flashes[flashesCount].SetActive(true);
+            flash.SetActive(true);
             if (nextSceneTwo.activeSelf)
             {
                 sfx.PlaySoundEffect(cameraClipSound);
@@ -173,7 +173,7 @@ public class DressUpSceneScript : MonoBehaviour
         seq.append(0.45f);
 
         seq.append(delegate () {
-            flashes[flashesCount].SetActive(false);
+            flash.SetActive(false);
         });
 
         flashesCount++;

@@ -78,17 +78,19 @@ public class Elephant : ElephantCharacterScripts
     public override void TrunkAnimation()
     {
         sfx.PlaySoundEffect(elephantSound);
-        // Clearing the idle sway angle keeps the swapped trunk sprite upright.
+        // Pausing the idle sway and clearing its angle keeps the swapped trunk sprite upright.
+        LeanTween.pause(trunkImage.gameObject);
         trunkImage.transform.localEulerAngles = Vector3.zero;
         trunkImage.sprite = trunkSprite;
         // The two trunk sprites differ in size, so the Image is resized after every swap.
         trunkImage.SetNativeSize();
-        // Reverts after 2 s and also resets the face to normal.
+        // Reverts after 2 s, resumes the sway and also resets the face to normal.
         Invoke("TrunkAnimationClose", 2f);
     }
 
     public void TrunkAnimationClose()
     {
+        LeanTween.resume(trunkImage.gameObject);
         trunkImage.sprite = orignalSprite;
         trunkImage.SetNativeSize();
         ElephantNormal();

@@ -43,10 +43,12 @@ public abstract class ElephantCharacterScripts : MonoBehaviour
         // Depth from camera to this object, so the pointer maps onto the elephant's plane.
         float z = transform.position.z - Camera.main.transform.position.z;
         Vector3 pos = cam.ScreenToWorldPoint(new Vector3(x, y, z));
-        eyeBallLeft.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg - 90f);
-        eyeBallRight.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg - 90f);
+        // Each eye turns toward the pointer from its own place on the screen.
+        Vector3 left = dir - eyeBallLeft.position, right = dir - eyeBallRight.position;
+        eyeBallLeft.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(left.y, left.x) * Mathf.Rad2Deg - 90f);
+        eyeBallRight.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(right.y, right.x) * Mathf.Rad2Deg - 90f);
 
-        // Both eyeballs receive the same position and rotation.
+        // Both eyeballs receive the same position.
         eyeBallLeft.localPosition = pos;
         eyeBallRight.localPosition = pos;
     }

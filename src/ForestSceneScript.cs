@@ -117,6 +117,7 @@ public class ForestSceneScript : GameSceneManager
                 selectedItem.transform.Find("Nail").gameObject.SetActive(false);
                 selectedItem.transform.Find("Glass").gameObject.SetActive(false);
                 nailPlucked.SetActive(true);
+                selectedPluckerItem = null;
                 Debug.Log(nailPlucked);
             }
         }
@@ -528,7 +529,8 @@ public class ForestSceneScript : GameSceneManager
             selectedItem.GetComponent<BoxCollider2D>().enabled = true;
         }
 
-        if (collidededWith.name.Equals("Plate"))
+        // Only a plucker that carries an item places one on the plate.
+        if (collidededWith.name.Equals("Plate") && selectedPluckerItem)
         {
 			
             selectedItem.GetComponent<Image>().sprite = pluckerOriginal;
@@ -538,6 +540,7 @@ public class ForestSceneScript : GameSceneManager
 
             selectedItem.GetComponent<BoxCollider2D>().enabled = true;
             tray.transform.Find(selectedPluckerItem.name).gameObject.SetActive(true);
+            selectedPluckerItem = null;
 
             if (selectedItem.transform.Find("Nail").gameObject.activeSelf)
             {
@@ -606,10 +609,12 @@ public class ForestSceneScript : GameSceneManager
         for (int i = 0; i < buttons.childCount; i++)
         {
             total++;
+            int landed = i;
             LeanTween.moveLocalY(buttons.GetChild(i).gameObject, -18.5f, .75f).setDelay(delay).setEaseInOutBack().setOnComplete(() =>
             {
                 sfx.PlaySoundEffect(itemComming);
-                if (total >= buttons.childCount - 1)
+                // Help shows once the last button has landed.
+                if (landed >= buttons.childCount - 1)
                 {
                     help.gameObject.SetActive(true);
                 }

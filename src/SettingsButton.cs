@@ -241,13 +241,14 @@ public class SettingsButton : MonoBehaviour
         PlayerPrefs.SetInt("Mfx", PlayerPrefs.GetInt("Mfx", 0) == 0 ? 1 : 0);
         music.sprite = PlayerPrefs.GetInt("Mfx", 0) == 0 ? musicOnSprite : musicOffSprite;
 
+        // Sfx holds the music object from its Start, which may run after this one's.
         if (PlayerPrefs.GetInt("Mfx", 0) == 0)
         {
-            gameMusic.Play();
+            sfx.PlayBgMusic();
         }
         else
         {
-            gameMusic.Stop();
+            sfx.StopBgMusic();
         }
     }
 

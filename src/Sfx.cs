@@ -86,7 +86,7 @@ public class Sfx : MonoBehaviour
 
     /// <summary>
     /// This sets clip and calls Play instead of PlayOneShot, so it replaces the shared source's
-    /// current clip.
+    /// current clip, and plays it once even after a looping fade.
     /// </summary>
     public void PlaySoundEffect(AudioClip clip, float delay)
     {
@@ -95,6 +95,7 @@ public class Sfx : MonoBehaviour
             LeanTween.delayedCall(delay, () =>
             {
                 audioSource.clip = clip;
+                audioSource.loop = false;
                 audioSource.Play();
             });
         }
@@ -132,7 +133,10 @@ public class Sfx : MonoBehaviour
         }
     }
 
-    public void PlaySoundEffect(AudioClip clip, bool loop, float delay)
+    /// <summary>
+    /// As above, but the new AudioSource plays after delay.
+    /// </summary>
+    public AudioSource PlaySoundEffect(AudioClip clip, bool loop, float delay)
     {
         AudioSource newAudioSource = gameObject.AddComponent<AudioSource>();
         if (PlayerPrefs.GetInt("Sfx", 0) == 0)
@@ -151,6 +155,8 @@ public class Sfx : MonoBehaviour
                 }
             });
         }
+
+        return newAudioSource;
     }
 
     /// <summary>
@@ -211,7 +217,8 @@ public class Sfx : MonoBehaviour
 
     public void FadeOutSoundEffect()
     {
-        // Volume is restored to 1 at the end so later sounds on this source are audible.
+        // The effect stops at the end, and volume is restored to 1 so later sounds on this source
+        // are audible.
         LeanTween.value(this.gameObject, 1, 0, .15f)
                  .setOnUpdate((float val) =>
                  {
@@ -219,6 +226,7 @@ public class Sfx : MonoBehaviour
                  })
                  .setOnComplete(() =>
                  {
+                     audioSource.Stop();
                      audioSource.volume = 1;
                  });
     }

@@ -169,6 +169,9 @@ public class ForestTests
         Host.Press(plucker.gameObject);
         for (int i = 0; i < 6; i++)
         {
+            // The plucker, empty, places nothing on the plate.
+            Host.Touch(plucker.gameObject, plate);
+            Host.Run(0.3f);
             Host.Touch(plucker.gameObject, nails[i]);
             Host.Run(0.5f);
             Assert.True(plucker.transform.Find("Nail").gameObject.activeSelf);

@@ -69,11 +69,16 @@ public class SharedTests
         sfx.StopAllSoundEffects();
         Assert.DoesNotContain(Scene.Sources(), s => s.isPlaying);
 
+        sfx.PlaySoundEffectFade(clip, 1f, 1f, 0.1f, true);
         sfx.FadeOutSoundEffect();
         Host.Run(0.1f);
         Assert.InRange(main.volume, 0f, 0.9f);
         Host.Run(0.1f);
         Assert.Equal(1f, main.volume);
+        Assert.False(main.isPlaying);
+        sfx.PlaySoundEffect(late, 0f);
+        Host.Frame();
+        Assert.False(main.loop);
 
         PlayerPrefs.SetInt("Sfx", 1);
         Host.Sounds.Clear();
@@ -118,7 +123,11 @@ public class SharedTests
     {
         Scene.Open("ClinicScene");
         PlayerPrefs.SetInt("Sfx", 1);
+        // The settings start before the scene's Sfx makes the music.
+        Scene.sfx.enabled = false;
         SettingsButton settings = Settings();
+        Host.Frame();
+        Scene.sfx.enabled = true;
         Host.Frame();
         AudioSource music = GameObject.Find("Music").GetComponent<AudioSource>();
         Assert.Equal("soundOffSprite", settings.sound.sprite.name);
@@ -298,7 +307,12 @@ public class SharedTests
     public void ElephantMovesBlinksChangesMoodAndWatchesThePointer()
     {
         Scene.Open("ForestScene");
-        Elephant elephant = Scene.Make<Elephant>("Elephant", null, e => e.blink.AddComponent<Animator>());
+        Elephant elephant = Scene.Make<Elephant>("Elephant", null, e =>
+        {
+            e.blink.AddComponent<Animator>();
+            e.eyeBallRight.SetParent(e.head.transform);
+            e.head.transform.position = new Vector3(300f, 100f, 0f);
+        });
         Host.Run(0.2f);
         Assert.False(elephant.blink.activeSelf);
         Assert.True(elephant.leftEar.transform.localEulerAngles.y < 0f && elephant.rightEar.transform.localEulerAngles.y < 0f);
@@ -320,8 +334,8 @@ public class SharedTests
 
         Host.pointer = new Vector3(100f, 100f, 0f);
         Host.Frame();
-        Assert.Equal(-45f, elephant.eyeBallLeft.eulerAngles.z, 3);
-        Assert.Equal(-45f, elephant.eyeBallRight.eulerAngles.z, 3);
+        Assert.InRange(elephant.eyeBallLeft.eulerAngles.z, -47f, -45.5f);
+        Assert.InRange(elephant.eyeBallRight.eulerAngles.z, 88f, 90f);
 
         elephant.ElephantSad();
         elephant.TrunkAnimation();

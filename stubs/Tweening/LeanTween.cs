@@ -268,4 +268,18 @@ public static class LeanTween
             }
         }
     }
+
+    /// <summary>
+    /// One GameObject's paused tweens go on from where they stopped.
+    /// </summary>
+    public static void resume(GameObject gameObject)
+    {
+        foreach (TweenJob job in TweenRunner.Jobs)
+        {
+            if (job is LTDescr && ReferenceEquals(job.owner, gameObject))
+            {
+                job.paused = false;
+            }
+        }
+    }
 }
