@@ -609,12 +609,12 @@ public class ForestSceneScript : GameSceneManager
         for (int i = 0; i < buttons.childCount; i++)
         {
             total++;
-            int landed = i;
+            int landed = total;
             LeanTween.moveLocalY(buttons.GetChild(i).gameObject, -18.5f, .75f).setDelay(delay).setEaseInOutBack().setOnComplete(() =>
             {
                 sfx.PlaySoundEffect(itemComming);
                 // Help shows once the last button has landed.
-                if (landed >= buttons.childCount - 1)
+                if (landed >= buttons.childCount)
                 {
                     help.gameObject.SetActive(true);
                 }

@@ -61,11 +61,6 @@ public class SettingsButton : MonoBehaviour
         var xPos = transform.position.x * -1;
         var yPos = transform.position.y;
         nextButton.transform.position = new Vector3(xPos, yPos, transform.position.z);
-
-        if (GameObject.Find("Music"))
-        {
-            gameMusic = GameObject.Find("Music").GetComponent<AudioSource>();
-        }
     }
 
     /// <summary>
@@ -231,8 +226,6 @@ public class SettingsButton : MonoBehaviour
         Debug.Log("登陆Facebook");
     }
 
-    AudioSource gameMusic;
-
     public void MusicClicked()
     {
         sfx.PlayButtonSound();
@@ -241,7 +234,7 @@ public class SettingsButton : MonoBehaviour
         PlayerPrefs.SetInt("Mfx", PlayerPrefs.GetInt("Mfx", 0) == 0 ? 1 : 0);
         music.sprite = PlayerPrefs.GetInt("Mfx", 0) == 0 ? musicOnSprite : musicOffSprite;
 
-        // Sfx holds the music object from its Start, which may run after this one's.
+        // Sfx holds the music object.
         if (PlayerPrefs.GetInt("Mfx", 0) == 0)
         {
             sfx.PlayBgMusic();

@@ -17,7 +17,7 @@ public class Sfx : MonoBehaviour
     void Start()
     {
         // The music object is created once and kept across scenes. Later scenes find it by tag, so
-        // the prefab must carry the "Music" tag. SettingsButton looks it up by name.
+        // the prefab must carry the "Music" tag.
         GameObject music = GameObject.FindGameObjectWithTag("Music");
         if (music == null)
         {
