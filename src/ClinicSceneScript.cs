@@ -863,11 +863,9 @@ public class ClinicSceneScript : GameSceneManager
     public void ButtonPopUp()
     {
         float delay = .15f;
-        int i1 = 0;
         // Starts at 1, so the first child of menuOne is never moved; menuSecond starts at 0.
         for (int i = 1; i < menuOne.childCount; i++)
         {
-            i1++;
             LeanTween.moveLocalY(menuOne.GetChild(i).gameObject, -8.5f, .75f).setDelay(delay).setEaseInOutBack().setOnComplete(()=> 
             {
                 sfx.PlaySoundEffect(itemIn);
@@ -880,10 +878,8 @@ public class ClinicSceneScript : GameSceneManager
     public void ButtonTwoPopUp()
     {
         float delay = .15f;
-        int i1 = 0;
         for (int i = 0; i < menuSecond.childCount; i++)
         {
-            i1++;
             LeanTween.moveLocalY(menuSecond.GetChild(i).gameObject, -8.5f, .75f).setDelay(delay).setEaseInOutBack().setOnComplete(() =>
             {
                 sfx.PlaySoundEffect(itemIn);
@@ -896,10 +892,8 @@ public class ClinicSceneScript : GameSceneManager
     public void PopOut()
     {
         float delay = .15f;
-        int i1 = 0;
         for (int i = 1; i < menuOne.childCount; i++)
         {
-            i1++;
             LeanTween.moveLocalY(menuOne.GetChild(i).gameObject, -260.5f, .75f).setDelay(delay).setEaseInOutBack().setOnComplete(() =>
             {
                 sfx.PlaySoundEffect(itemOut);
@@ -911,10 +905,8 @@ public class ClinicSceneScript : GameSceneManager
     public void PopOutSecond()
     {
         float delay = .15f;
-        int i1 = 0;
         for (int i = 0; i < menuSecond.childCount; i++)
         {
-            i1++;
             LeanTween.moveLocalY(menuSecond.GetChild(i).gameObject, -260.5f, .75f).setDelay(delay).setEaseInOutBack().setOnComplete(() =>
             {
                 sfx.PlaySoundEffect(itemOut);

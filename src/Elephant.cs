@@ -46,7 +46,6 @@ public class Elephant : ElephantCharacterScripts
     // Update is called once per frame
     void Update()
     {
-        int Seconds = System.Convert.ToInt32(Time.time);
         OnLookLeft(); 
     }
 
@@ -185,7 +184,6 @@ public class Elephant : ElephantCharacterScripts
 
     public void HeadLeftReset()
     {
-        Transform parent = head.transform.parent;
         LeanTween.rotate(head, new Vector3(0, 0, 0), 0.25f).setEaseLinear();
     }
 

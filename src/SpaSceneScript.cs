@@ -410,10 +410,8 @@ public class SpaSceneScript : GameSceneManager
     public void ButtonPopUp()
     {
         float dalay = .15f;
-        int num = 0;
         for (int i = 0; i < menu.childCount; i++)
         {
-            num++;
             // The delay grows by .15s for each child, so child i starts at .15*(i+1)s. Three
             // children start at .15, .3 and .45s.
             LeanTween.moveLocalY(menu.GetChild(i).gameObject, 374f, .75f).setDelay(dalay).setEaseInOutBack().setOnComplete(() =>
