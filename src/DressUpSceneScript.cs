@@ -206,8 +206,8 @@ public class DressUpSceneScript : MonoBehaviour
 
     public void LightsEffects()
     {
-        LeanTween.rotate(lightOne, new Vector3(0, 0, 25), 1.75f).setLoopPingPong(-1);
-        LeanTween.rotate(lightTwo, new Vector3(0, 0, 25), 1.75f).setLoopPingPong(-1);
+        LeanTween.rotate(lightOne, new Vector3(0, 0, 25), 1.75f).setLoopPingPong(infinite);
+        LeanTween.rotate(lightTwo, new Vector3(0, 0, 25), 1.75f).setLoopPingPong(infinite);
     }
 
     public void NextButtonClicked()
@@ -337,8 +337,8 @@ public class DressUpSceneScript : MonoBehaviour
         elephantFlying.SetActive(true);
         elephantPlaying.SetActive(false);
 
-        LeanTween.rotate(leftEar.gameObject, new Vector3(-30, 0 , 0), 0.25f).setLoopPingPong(-1).setEaseLinear();
-        LeanTween.rotate(rightEar.gameObject, new Vector3(-30, 0 , 0), 0.25f).setLoopPingPong(-1).setEaseLinear();
+        LeanTween.rotate(leftEar.gameObject, new Vector3(-30, 0 , 0), 0.25f).setLoopPingPong(infinite).setEaseLinear();
+        LeanTween.rotate(rightEar.gameObject, new Vector3(-30, 0 , 0), 0.25f).setLoopPingPong(infinite).setEaseLinear();
 
 
         float y = Random.Range(56, 135);
@@ -375,8 +375,8 @@ public class DressUpSceneScript : MonoBehaviour
         LeanTween.delayedCall(0.65f, delegate () {
 
             ball.GetComponent<Animator>().enabled = false;
-            LeanTween.play(ball, ballSprite).setLoopCount(-1).setFrameRate(9);
-            LeanTween.moveY(ball, 250, 0.25f).setLoopPingPong(-1).setEaseLinear();
+            LeanTween.play(ball, ballSprite).setLoopCount(infinite).setFrameRate(9);
+            LeanTween.moveY(ball, 250, 0.25f).setLoopPingPong(infinite).setEaseLinear();
 
         });
 
