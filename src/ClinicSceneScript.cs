@@ -17,7 +17,7 @@ public class ClinicSceneScript : GameSceneManager
     public RectTransform mask, scanResult;
     public GameObject bones, scannerStartButton, scannerHelp;
     [HideInInspector] public int swabCount = 0;
-    GameObject eyeCollision, swabColl, bandColl, candyColl, sthetoScope;
+    GameObject eyeCollision, swabColl, bandColl, candyColl, scopeColl;
     [Header("Bandages")]
     public GameObject[] bandages;
     public GameObject[] bandagesHints;
@@ -125,7 +125,7 @@ public class ClinicSceneScript : GameSceneManager
         eyeCollision = collidingItem;
         swabColl = collidingItem;
         bandColl = collidingItem;
-        sthetoScope = collidingItem;
+        scopeColl = collidingItem;
         candyColl = collidingItem;
 
 
@@ -286,7 +286,7 @@ public class ClinicSceneScript : GameSceneManager
     }
     #endregion
 
-    #region Bandgae Elephant
+    #region Bandage Elephant
     public void BandageElephant(GameObject bandage)
     {
         var seq = LeanTween.sequence(true);
@@ -667,7 +667,7 @@ public class ClinicSceneScript : GameSceneManager
     #region Stethescope
     public void Stethescope(GameObject scope)
     {
-        scope = sthetoScope;
+        scope = scopeColl;
         if (!heartSource)
         {
             heartSource = sfx.PlaySoundEffect(heartSound, true);

@@ -389,8 +389,8 @@ public class DressUpSceneScript : MonoBehaviour
     {
         float x = Random.Range(-451, 461);
         // Range(1, 8) picks 1..7, so sprites named 1 to 7 must exist under the path.
-        int num = Random.Range(1, 8);
-        string baloonsPath = baloonPath + num;
+        int ranPic = Random.Range(1, 8);
+        string baloonsPath = baloonPath + ranPic;
         baloons.GetComponent<Image>().sprite = Resources.Load<Sprite>(baloonsPath);
         baloons.GetComponent<Image>().SetNativeSize();
         // Each copy lives 1.7 s, just past the 1.65 s rise; new ones spawn every 1.25 s.
@@ -404,8 +404,8 @@ public class DressUpSceneScript : MonoBehaviour
     public void ConfettiAnimation()
     {
         float x = Random.Range(-451, 461);
-        int num = Random.Range(1, 8);
-        string confettiLoadPath = confettiPath + num;
+        int ranPic = Random.Range(1, 8);
+        string confettiLoadPath = confettiPath + ranPic;
         confetti.GetComponent<Image>().sprite = Resources.Load<Sprite>(confettiLoadPath);
         confetti.GetComponent<Image>().SetNativeSize();
         confettiImage = Instantiate(confetti, new Vector3(x, 352f), Quaternion.identity);

@@ -55,7 +55,7 @@ public class ForestSceneScript : GameSceneManager
 
     int count, bugCount, nailCount, ingNum, pluckerItemNum;
     bool isDrag;
-    GameObject dustImage, nailPlucked, collidededWith, selectedPluckerItem, scissorColl, scissorOneColl;
+    GameObject dustImage, nailPlucked, pluckerColl, selectedPluckerItem, scissorColl, scissorOneColl;
     [HideInInspector]
     public GameObject dustColl;
 
@@ -126,7 +126,7 @@ public class ForestSceneScript : GameSceneManager
 
     public override void ItemOnTriggerEnter(GameObject collidingItem)
     {
-        collidededWith = collidingItem;
+        pluckerColl = collidingItem;
         scissorColl = collidingItem;
         scissorOneColl = collidingItem;
         dustColl = collidingItem;
@@ -458,7 +458,7 @@ public class ForestSceneScript : GameSceneManager
     {
         if (!isItemApplied)
         {
-            collidedWith = collidededWith;
+            collidedWith = pluckerColl;
             nailPlucked = collidedWith;
 
             sfx.PlaySoundEffect(trayComming);
@@ -479,7 +479,7 @@ public class ForestSceneScript : GameSceneManager
                     {
                         selectedItem.GetComponent<BoxCollider2D>().enabled = false;
                         collidedWith.SetActive(false);
-                        collidededWith.transform.SetParent(transform, false);
+                        pluckerColl.transform.SetParent(transform, false);
                         selectedPluckerItem = collidedWith;
                     }
                 }
@@ -499,7 +499,7 @@ public class ForestSceneScript : GameSceneManager
 		selectedItem.GetComponent<Image>().sprite = pluckerCatch;
 		selectedItem.GetComponent<Image>().SetNativeSize();
 		
-        if (collidededWith.name.StartsWith("Nail"))
+        if (pluckerColl.name.StartsWith("Nail"))
         {
 			transform.GetComponent<Elephant>().EyeCloseAnimation();
 			
@@ -514,7 +514,7 @@ public class ForestSceneScript : GameSceneManager
             selectedItem.GetComponent<BoxCollider2D>().enabled = true;
         }
 
-        if (collidededWith.name.StartsWith("Glass"))
+        if (pluckerColl.name.StartsWith("Glass"))
         {
 			transform.GetComponent<Elephant>().EyeCloseAnimation();
 			
@@ -530,7 +530,7 @@ public class ForestSceneScript : GameSceneManager
         }
 
         // Only a plucker that carries an item places one on the plate.
-        if (collidededWith.name.Equals("Plate") && selectedPluckerItem)
+        if (pluckerColl.name.Equals("Plate") && selectedPluckerItem)
         {
 			
             selectedItem.GetComponent<Image>().sprite = pluckerOriginal;

@@ -409,16 +409,16 @@ public class SpaSceneScript : GameSceneManager
 
     public void ButtonPopUp()
     {
-        float dalay = .15f;
+        float delay = .15f;
         for (int i = 0; i < menu.childCount; i++)
         {
             // The delay grows by .15s for each child, so child i starts at .15*(i+1)s. Three
             // children start at .15, .3 and .45s.
-            LeanTween.moveLocalY(menu.GetChild(i).gameObject, 374f, .75f).setDelay(dalay).setEaseInOutBack().setOnComplete(() =>
+            LeanTween.moveLocalY(menu.GetChild(i).gameObject, 374f, .75f).setDelay(delay).setEaseInOutBack().setOnComplete(() =>
             {
                 sfx.PlaySoundEffect(itemCome);
             });
-            dalay += .15f;
+            delay += .15f;
         }
     }
 
